@@ -1,0 +1,10 @@
+namespace Vellenia.GameCore.Helpers
+{
+    public static class FlagsHelper
+    {
+        public static bool IsSet(int flags, int value)
+        {
+            return (flags & value) != 0;
+        }
+    }
+}

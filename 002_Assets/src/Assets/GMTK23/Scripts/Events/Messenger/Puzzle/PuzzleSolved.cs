@@ -1,0 +1,6 @@
+namespace Vellenia.GMTK23.Events.Puzzle
+{
+    public class PuzzleSolved : IEventMessage
+    {
+    }
+}

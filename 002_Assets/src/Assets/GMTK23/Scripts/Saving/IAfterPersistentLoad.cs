@@ -1,0 +1,7 @@
+namespace Vellenia.GMTK23.Saving
+{
+    public interface IAfterPersistentLoad
+    {
+        void AfterPersistentLoad();
+    }
+}

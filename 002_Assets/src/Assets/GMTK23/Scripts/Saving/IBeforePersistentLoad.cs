@@ -1,0 +1,7 @@
+namespace Vellenia.GMTK23.Saving
+{
+    public interface IBeforePersistentLoad
+    {
+        void BeforePersistentLoad();
+    }
+}

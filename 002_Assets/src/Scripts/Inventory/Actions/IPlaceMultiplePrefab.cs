@@ -1,0 +1,7 @@
+namespace Vellenia.GMTK23.Inventory.Actions
+{
+    public interface IPlaceMultiplePrefab : IPlacePrefab
+    {
+        int Charges { get; set; }
+    }
+}

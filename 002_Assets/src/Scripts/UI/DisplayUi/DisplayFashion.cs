@@ -1,0 +1,8 @@
+namespace Vellenia.GMTK23.UserInterface
+{
+    public enum DisplayFashion
+    {
+        CurrentValue,
+        CurrentValueWithMaximum
+    }
+}

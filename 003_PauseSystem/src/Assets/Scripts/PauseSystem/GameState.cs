@@ -1,0 +1,8 @@
+namespace Vellenia.PauseSystem
+{
+    public enum GameState
+    {
+        Running,
+        Paused,
+    }
+}
