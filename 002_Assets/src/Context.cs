@@ -1,4 +1,3 @@
-using Vellenia.GameCore.Behaviours.DI;
 using Vellenia.GameCore.DI;
 using Vellenia.GMTK23.Audio;
 using Vellenia.GMTK23.Events;

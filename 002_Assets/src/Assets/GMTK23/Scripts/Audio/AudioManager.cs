@@ -137,7 +137,7 @@ namespace Vellenia.GMTK23.Audio
         protected override void StateChanged(GameState newState)
         {
             base.StateChanged(newState);
-            if (newState == GameState.Playing)
+            if (newState == GameState.Running)
             {
                 foreach (var source in _audioSources.Values)
                 {

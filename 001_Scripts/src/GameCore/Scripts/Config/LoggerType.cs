@@ -1,0 +1,7 @@
+namespace Vellenia.GameCore.Config
+{
+    public enum LoggerType
+    {
+        ConsoleLogger,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Vellenia.GameCore.Runtime
+{
+    public enum RuntimeDevice
+    {
+        Computer,
+        Smartphone,
+    }
+}

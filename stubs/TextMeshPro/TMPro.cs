@@ -1,0 +1,24 @@
+// Stand-in for TextMesh Pro (Unity package): a text graphic and an input field that keep their text.
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public class TextMeshProUGUI : Graphic
+    {
+        public string text = string.Empty;
+    }
+
+    public class TMP_InputField : Selectable
+    {
+        public enum ContentType
+        {
+            Standard,
+            IntegerNumber,
+            DecimalNumber,
+        }
+
+        public string text = string.Empty;
+        public ContentType contentType;
+    }
+}
