@@ -173,7 +173,7 @@ namespace Vellenia.GMTK23.NPCs
             if(!_isStun) _audioManager.PlayRepeatingFX(AudioManager.FXSounds.Walking1, gameObject.name);
             LookAtZAxis(_targetPosition);
             transform.position = moveTo;
-            GridPosition = Layout.ConvertToGrid(moveTo);
+            GridPosition = Layout.ConvertToGrid(moveTo - RoomManager.transform.position);
 
             if (transform.position != _targetPosition) return;
             _targetPosition = Vector3.zero;

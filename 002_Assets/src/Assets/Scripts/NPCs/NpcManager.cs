@@ -129,7 +129,7 @@ namespace Vellenia.GMTK23.NPCs
         {
             foreach (var npcCharacter in CharactersWalking)
             {
-                Vector2Int charPositionInt = Layout.ConvertToGrid(npcCharacter.Position);
+                Vector2Int charPositionInt = Layout.ConvertToGrid(npcCharacter.Position - _roomManager.transform.position);
                 npcCharacter.Path = AStar.AStarPathfinding.GeneratePathSync(
                     charPositionInt.x, charPositionInt.y,
                     npcCharacter.Target.GridPosition.x, npcCharacter.Target.GridPosition.y, 

@@ -28,6 +28,7 @@ namespace Vellenia.GMTK23.Presenters
 
         public void OnQuit()
         {
+            _gameStateManager.ResumeGame();
             _audioManager.StopAllSources();
             _levelManager.RestartQueue();
             SceneManager.LoadScene("Menu");

@@ -119,9 +119,9 @@ namespace Vellenia.GMTK23.Grid
             var _gameObject = Instantiate(prefab, position, Quaternion.identity, transform);
             var roomObject = _gameObject.GetComponent<RoomObject>();
 
-            roomObject.GridPosition = Layout.ConvertToGrid(roomObject.transform.position);
+            roomObject.GridPosition = Layout.ConvertToGrid(roomObject.transform.localPosition);
 
-            roomObject.transform.position = Layout.ConvertToWorld(roomObject.GridPosition);
+            roomObject.transform.localPosition = Layout.ConvertToWorld(roomObject.GridPosition);
 
             _objects2d[roomObject.GridPosition.x, roomObject.GridPosition.y] = roomObject;
         }

@@ -113,6 +113,7 @@ namespace Vellenia.GMTK23.Levels
         {
             _npcsInNextRoom++;
             e.Position = _nextRoom.Spawner.transform.position;
+            e.RoomManager = _nextRoom;
             e.IsActive = false;
             e.ResetPath();
 

@@ -35,7 +35,7 @@ namespace Vellenia.GMTK23.Inventory.Interface
         public void OnPointerUp(PointerEventData eventData)
         {
             var worldPoint = _camera.ScreenToWorldPoint(eventData.position);
-            var gridPosition = Layout.ConvertToGrid(worldPoint);
+            var gridPosition = Layout.ConvertToGrid(worldPoint - RoomManager.transform.position);
 
             var character = NpcManager.Characters.FirstOrDefault(x => x.GridPosition == gridPosition);
             if (character != null)
