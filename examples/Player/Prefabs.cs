@@ -88,7 +88,7 @@ namespace Vellenia.GMTK23.Player
         private static T Asset<T>(string name) where T : Object => Host.Asset<T>(name);
 
         private static TextMeshProUGUI Text(Transform parent, string name, string text = "") =>
-            Node(name, parent, true).Add<TextMeshProUGUI>(("text", text));
+            Node(name, parent, true).Add<TextMeshProUGUI>(("_text", text));
 
         private static Button Button(Transform parent, string name, Object target, string method)
         {

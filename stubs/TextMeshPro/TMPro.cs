@@ -6,7 +6,14 @@ namespace TMPro
 {
     public class TextMeshProUGUI : Graphic
     {
-        public string text = string.Empty;
+        [SerializeField]
+        private string _text = string.Empty;
+
+        public string text
+        {
+            get => _text;
+            set => _text = value;
+        }
     }
 
     public class TMP_InputField : Selectable
