@@ -102,7 +102,7 @@ namespace Vellenia.GMTK23.Player
 
         private void Frames(int count)
         {
-            for (var i = 0; i < count && !Host.QuitRequested; i++)
+            for (var i = 0; i < count; i++)
             {
                 Frame();
             }

@@ -48,6 +48,10 @@ namespace Vellenia.GMTK23.Audio
             _audioSources.Add("Jasmine", _npc4);
             _audioSources.Add("Player", _fxPlayer);
             _mediator = GameContext.GetService<Mediator>();
+        }
+
+        private void OnEnable()
+        {
             _mediator.Subscribe<LevelCleared>(Receiver);
         }
 

@@ -45,6 +45,7 @@ namespace Vellenia.GMTK23.Inventory
             
             _mediator = GameContext.GetService<Mediator>();
             _audioManager = GameContext.GetService<AudioManager>();
+            RechargeCoins();
             
             CoinsChanged += (sender, v) =>
             {
@@ -54,7 +55,6 @@ namespace Vellenia.GMTK23.Inventory
 
         private void OnEnable()
         {
-            RechargeCoins();
             _mediator.Subscribe<PuzzleSolved>(OnPuzzleSolved);
         }
 
