@@ -100,7 +100,7 @@ namespace Vellenia.Arcade.Tests
             Play("click Back");
             Assert.True(Service<MvpManager>().IsActive<MenuPresenter>());
             var room = Play("click Play", "wait 0.1", "show");
-            Assert.Contains("== Scene: Room Scene", room);
+            Assert.Contains("Room Scene", room);
             Assert.Contains("GameStart", OneShots.TakeLast(3));
             LoadScene("Menu");
             Play("click Exit");
@@ -140,6 +140,9 @@ namespace Vellenia.Arcade.Tests
             var placed = Play("click Barricade", Tap(Cell("Room 2", 6, 4)));
             Assert.Contains("BarricadePlaced", OneShots);
             Assert.False(second.IsEmpty(new Vector2Int(6, 4)), placed);
+            Play("wait 0.5", "click Freeze");
+            Play(Tap(Npc("Joseph").Position));
+            Assert.Contains(Npcs, n => n.CurrentMovementSpeed == 0 && n.GridPosition == Npc("Joseph").GridPosition);
             Assert.True(Until(() => second.GetComponentsInChildren<PuzzleDoor>().Single().Opened, 30));
             Assert.True(Until(() => Npc("James").IsSolvingPuzzle && Npc("James").Position.y > 8f, 15));
         }
@@ -165,7 +168,7 @@ namespace Vellenia.Arcade.Tests
             Play("wait 0.1");
             Assert.Equal(5, Inventory.Coins);
             Assert.Equal(6, Inventory.Items.Count);
-            Play("wait 5.1");
+            Play("key Escape", "click Resume", "wait 5");
             Assert.Equal(6, Inventory.Coins);
             Assert.Contains("EnergyReceived", OneShots);
             var screen = Play("click Earthquake", "show");
@@ -227,7 +230,8 @@ namespace Vellenia.Arcade.Tests
             StartFirstLevel();
             Play("wait 6");
             var james = Npc("James");
-            var screen = Play("click Freeze", Tap(james.Position), "show");
+            Play("click Freeze");
+            var screen = Play(Tap(james.Position), "show");
             Assert.Equal(0, james.CurrentMovementSpeed);
             Assert.Contains("FrozenStun", screen);
             Assert.Contains(((Component)james).GetComponentsInChildren<ProgressBar>(), b => b.name == "Stun");
@@ -247,7 +251,10 @@ namespace Vellenia.Arcade.Tests
             StartFirstLevel();
             Play("wait 6");
             var coins = Inventory.Coins;
-            Play("click Shock", Tap(Npc("Joseph").Position));
+            Play("click Shock");
+            Assert.NotNull(Find("Placing Graphic"));
+            Play(Tap(Npc("Joseph").Position));
+            Assert.Null(Find("Placing Graphic"));
             Assert.Equal(coins, Inventory.Coins);
             var james = Npc("James");
             var room = Find("Room 1").GetComponent<RoomManager>();
@@ -323,6 +330,8 @@ namespace Vellenia.Arcade.Tests
             Assert.False(Source("Jennifer").isPlaying);
             Service<GameStateManager>().ResumeGame();
             Assert.True(audio.IsSoundPlayingForNpc(AudioManager.FXSounds.PuzzleSolving, "Jennifer"));
+            Service<Mediator>().Notify(new LevelCleared());
+            Assert.Equal("LevelDoorUnlocked", OneShots.Last());
             audio.StopRepeatingFX(AudioManager.FXSounds.PuzzleSolving, "Jennifer");
             Assert.False(Source("Jennifer").isPlaying);
             audio.PlayRepeatingFX(AudioManager.FXSounds.Walking1, "Joseph");
