@@ -394,7 +394,9 @@ namespace Vellenia.Arcade.Tests
             progress.Score = 7;
             Host.SendApplicationPause(true);
             Assert.Contains("\"Score\":7", ObscuredFilePrefs.Get(nameof(SampleProgress), "{}"));
+            progress.Score = 9;
             first.Save<SampleProgress>();
+            Assert.Contains("\"Score\":9", ObscuredFilePrefs.Get(nameof(SampleProgress), "{}"));
         }
 
         [Fact]
