@@ -212,12 +212,13 @@ namespace Vellenia.GMTK23.Player
             tooltip.Add<Tooltip>(("_title", Text(tooltip.transform, "Title")),
                 ("_description", Text(tooltip.transform, "Description")), ("_price", Text(tooltip.transform, "Price")));
             tooltip.SetActive(false);
-            Host.Set(root.GetComponent<HudPresenter>(), "_itemButtonPrefab", itemButton);
-            Host.Set(root.GetComponent<HudPresenter>(), "_itemButtonsParent", Node("Items", root.transform, true).transform);
-            Host.Set(root.GetComponent<HudPresenter>(), "_placingGraphic", placing.Add<PlacingGraphic>());
-            Host.Set(root.GetComponent<HudPresenter>(), "_timeText", Text(root.transform, "Time"));
-            Host.Set(root.GetComponent<HudPresenter>(), "_coins", Text(root.transform, "Coins"));
-            Host.Set(root.GetComponent<HudPresenter>(), "_toolTip", tooltip.GetComponent<Tooltip>());
+            var hud = root.GetComponent<HudPresenter>();
+            Host.Set(hud, "_itemButtonPrefab", itemButton);
+            Host.Set(hud, "_itemButtonsParent", Node("Items", root.transform, true).transform);
+            Host.Set(hud, "_placingGraphic", placing.Add<PlacingGraphic>());
+            Host.Set(hud, "_timeText", Text(root.transform, "Time"));
+            Host.Set(hud, "_coins", Text(root.transform, "Coins"));
+            Host.Set(hud, "_toolTip", tooltip.GetComponent<Tooltip>());
             return root;
         }
 

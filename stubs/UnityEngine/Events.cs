@@ -3,7 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
+using UnityStandIn;
 
 namespace UnityEngine.Events
 {
@@ -31,25 +31,10 @@ namespace UnityEngine.Events
         {
             foreach (var call in _persistentCalls.ToList().Where(c => c.Target != null))
             {
-                var method = FindMethod(call.Target.GetType(), call.MethodName, arguments.Length)
-                             ?? FindMethod(call.Target.GetType(), call.MethodName, 0);
+                var method = Engine.FindMethod(call.Target.GetType(), call.MethodName, arguments.Length)
+                             ?? Engine.FindMethod(call.Target.GetType(), call.MethodName, 0);
                 method?.Invoke(call.Target, method.GetParameters().Length == 0 ? null : arguments);
             }
-        }
-
-        private static MethodInfo FindMethod(Type type, string name, int parameterCount)
-        {
-            for (; type != null; type = type.BaseType)
-            {
-                var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == parameterCount);
-                if (method != null)
-                {
-                    return method;
-                }
-            }
-
-            return null;
         }
     }
 
