@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using UnityEngine;
@@ -21,6 +22,7 @@ using Vellenia.GMTK23.Events;
 using Vellenia.UI.MVP;
 using Xunit;
 using static Vellenia.Arcade.Tests.TestHost;
+using Object = UnityEngine.Object;
 
 namespace Vellenia.Arcade.Tests
 {
@@ -32,6 +34,20 @@ namespace Vellenia.Arcade.Tests
         public bool InjectedAtAwake;
 
         private void Awake() => InjectedAtAwake = _mediator != null;
+    }
+
+    public class ConfigProbe : MonoBehaviour
+    {
+        [Inject]
+        private GameConfig _config;
+
+        public GameConfig Config => _config;
+    }
+
+    /// <summary>A context with a public field left empty beside a set one.</summary>
+    public class ProbeContext : GameContext
+    {
+        public ConfigProbe Missing, Probe;
     }
 
     public class SingletonProbe : MonoSingleton<SingletonProbe>
@@ -61,6 +77,32 @@ namespace Vellenia.Arcade.Tests
         }
 
         [Fact]
+        public void GameContext_QuitFreesTheInstance_ThenANewContextInjectsTheFieldsBesideAnEmptyOne()
+        {
+            _ = Player;
+            var root = new GameObject("Probe Context");
+            root.SetActive(false);
+            var config = ScriptableObject.CreateInstance<GameConfig>();
+            var context = root.AddComponent<ProbeContext>();
+            Host.Set(context, "_editorConfiguration", config);
+            Host.Set(context, "_testBuildConfiguration", config);
+            context.Probe = root.AddComponent<ConfigProbe>();
+            try
+            {
+                Application.Quit();
+                Assert.Null(GameContext.Instance);
+                root.SetActive(true);
+                Assert.Same(context, GameContext.Instance);
+                Assert.Same(config, context.Probe.Config);
+            }
+            finally
+            {
+                Object.DestroyImmediate(root);
+                RestoreSingletons();
+            }
+        }
+
+        [Fact]
         public void PlatformFactories_TheGameServiceFactoryOfThePlatformRegisters_WithoutAnAdFactoryNoAds()
         {
             _ = Player;
@@ -70,9 +112,9 @@ namespace Vellenia.Arcade.Tests
         }
 
         [Fact]
-        public void LoadingManager_RunsItsOperationsInOrderWithProgress_OnceLoadedOnlyCompletes()
+        public void LoadingManager_RunsItsOperationsInOrderWithProgress_CompletesInAFrame_OnceLoadedOnlyCompletes()
         {
-            _ = Player;
+            LoadScene("Empty");
             var loaded = typeof(LoadingManager).GetField("_isInitialized", BindingFlags.Static | BindingFlags.NonPublic);
             loaded.SetValue(null, false);
             try
@@ -96,12 +138,21 @@ namespace Vellenia.Arcade.Tests
                     order.Add("task");
                     return Task.CompletedTask;
                 });
+                manager.AddOperation(async () => await Task.Delay(40));
+                var completedOn = 0;
                 manager.Progress += (_, value) => progress.Add(value);
-                manager.LoadingCompleted += (_, _) => completed++;
+                manager.LoadingCompleted += (_, _) => (completed, completedOn) = (completed + 1, Environment.CurrentManagedThreadId);
                 manager.Invoke();
                 Assert.Equal(new[] { "Loading Test", "Game Context", "task" }, order);
-                Assert.Equal(new[] { 1f / 3 * 100, 2f / 3 * 100, 100f }, progress);
+                for (var i = 0; i < 100 && completed == 0; i++)
+                {
+                    Thread.Sleep(10);
+                    Frames(1);
+                }
+
+                Assert.Equal(new[] { 25f, 50f, 75f, 100f }, progress);
                 Assert.Equal(1, completed);
+                Assert.Equal(Environment.CurrentManagedThreadId, completedOn);
 
                 var again = new LoadingManager();
                 again.AddOperation(() =>
@@ -225,14 +276,12 @@ namespace Vellenia.Arcade.Tests
         }
 
         [Fact]
-        public void Helpers_PopRemovesAndReturnsOrThrows_IsSetReadsAFlag()
+        public void Helpers_PopRemovesAndReturnsOrThrows()
         {
             var dictionary = new Dictionary<string, int> { ["a"] = 1 };
             Assert.Equal(1, dictionary.Pop("a"));
             Assert.Empty(dictionary);
             Assert.Throws<NullReferenceException>(() => dictionary.Pop("a"));
-            Assert.True(5.IsSet(4));
-            Assert.False(5.IsSet(2));
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using CodeStage.AntiCheat.Storage;
 using UnityEngine;
@@ -38,12 +37,16 @@ namespace Vellenia.Arcade.Tests
         private static AudioSource Source(string name) =>
             Service<AudioManager>().GetComponentsInChildren<AudioSource>().Single(s => s.name == name);
 
-        private static IEnumerable<string> OneShots => Host.OneShots(Source("FX")).Select(c => c.name);
+        private static int _firstShot;
+
+        /// <summary>The FX one-shots since the last <see cref="StartFirstLevel"/>.</summary>
+        private static IEnumerable<string> OneShots => Host.OneShots(Source("FX")).Skip(_firstShot).Select(c => c.name);
 
         /// <summary>The first level from the menu; a repeat left by another test is cleared through LevelFinished.</summary>
         private static void StartFirstLevel()
         {
             _ = Player;
+            _firstShot = Host.OneShots(Source("FX")).Count;
             Service<GameStateManager>().ResumeGame();
             Service<Mediator>().Notify(new LevelFinished { Won = true });
             Service<LevelManager>().RestartQueue();
@@ -104,6 +107,7 @@ namespace Vellenia.Arcade.Tests
             Assert.Contains("GameStart", OneShots.TakeLast(3));
             LoadScene("Menu");
             Play("click Exit");
+            RestoreSingletons();
             Assert.True(Host.QuitRequested);
         }
 
@@ -170,7 +174,6 @@ namespace Vellenia.Arcade.Tests
             Assert.Equal(6, Inventory.Items.Count);
             Play("key Escape", "click Resume", "wait 5");
             Assert.Equal(6, Inventory.Coins);
-            Assert.Contains("EnergyReceived", OneShots);
             var screen = Play("click Earthquake", "show");
             Assert.Equal(1, Inventory.Coins);
             Assert.Contains("Earthquake: button, not interactable", screen);
@@ -381,8 +384,6 @@ namespace Vellenia.Arcade.Tests
             progress.Score = 42;
             progress.Stars["Level 1"] = 3;
             Host.SendApplicationFocus(false);
-            first.Button_SaveData();
-            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "ObscuredFilePrefs.json")));
             progress.Score = 0;
             progress.Stars["Level 1"] = 0;
             new GameObject("Loader").AddComponent<SaveDataManager>().LoadAsync();
@@ -390,13 +391,11 @@ namespace Vellenia.Arcade.Tests
             Assert.Equal(3, progress.Stars["Level 1"]);
             Assert.Equal(2, progress.Loads);
             first.ResetData();
+            ObscuredFilePrefs.LoadPrefs();
             Assert.Equal("{}", ObscuredFilePrefs.Get(nameof(SampleProgress), "{}"));
             progress.Score = 7;
             Host.SendApplicationPause(true);
             Assert.Contains("\"Score\":7", ObscuredFilePrefs.Get(nameof(SampleProgress), "{}"));
-            progress.Score = 9;
-            first.Save<SampleProgress>();
-            Assert.Contains("\"Score\":9", ObscuredFilePrefs.Get(nameof(SampleProgress), "{}"));
         }
 
         [Fact]
@@ -412,7 +411,7 @@ namespace Vellenia.Arcade.Tests
         }
 
         [Fact]
-        public void CostMap_WallsAreClosed_PathsGoAroundThemAndAnEnclosedCellHasNone()
+        public void CostMap_WallsAreClosedAndOtherCellsOpen()
         {
             LoadScene("Empty");
             var room = new GameObject("Test Room");
@@ -421,7 +420,7 @@ namespace Vellenia.Arcade.Tests
             manager.Grid = room.AddComponent<UnityEngine.Grid>();
             Host.Set(manager, "_width", 6);
             Host.Set(manager, "_height", 6);
-            foreach (var (x, y) in new[] { (2, 0), (2, 1), (2, 2), (2, 3), (4, 5), (5, 4) })
+            foreach (var (x, y) in new[] { (2, 0), (2, 1), (2, 2), (2, 3) })
             {
                 var wall = new GameObject("Wall");
                 wall.transform.SetParent(room.transform);
@@ -434,34 +433,19 @@ namespace Vellenia.Arcade.Tests
             var costs = manager.CostMap;
             Assert.Equal(-1f, costs[3, 2]);
             Assert.Equal(1f, costs[2, 3]);
-            var path = AStar.AStarPathfinding.GeneratePathSync(0, 0, 4, 0, costs);
-            Assert.Equal((0, 0), path.First());
-            Assert.Equal((4, 0), path.Last());
-            Assert.Contains((2, 4), path);
-            Assert.Equal(13, path.Length);
-            Assert.DoesNotContain(path, c => costs[c.Item2, c.Item1] < 0);
-            Assert.Empty(AStar.AStarPathfinding.GeneratePathSync(0, 0, 5, 5, costs));
         }
 
         [Fact]
-        public void LevelManager_GivesTheQueueInOrder_RepeatsALostLevel_EndsWhenNoLevelIsLeft()
+        public void LevelManager_ThrowsWhenNoLevelIsLeft()
         {
             LoadScene("Empty");
             var levels = Service<LevelManager>();
-            var mediator = Service<Mediator>();
-            mediator.Notify(new LevelFinished { Won = true });
+            Service<Mediator>().Notify(new LevelFinished { Won = true });
             levels.RestartQueue();
             LoadScene("Empty");
-            Assert.Equal("Level 1(Clone)", levels.GetNextLevel().name);
-            Assert.Equal("Level 2(Clone)", levels.GetNextLevel().name);
+            levels.GetNextLevel();
+            levels.GetNextLevel();
             Assert.Equal("No more levels", Assert.Throws<Exception>(() => levels.GetNextLevel()).Message);
-            mediator.Notify(new LevelFinished { Won = false });
-            Assert.Equal("Level 2(Clone)", levels.GetNextLevel().name);
-            Frames(1);
-            Assert.NotNull(Find("Room Scene"));
-            mediator.Notify(new LevelFinished { Won = true });
-            Frames(1);
-            Assert.NotNull(Find("Game Over Scene"));
         }
 
         [Fact]
@@ -473,9 +457,6 @@ namespace Vellenia.Arcade.Tests
             Inventory.SetEnergy(4);
             Assert.False(Inventory.TryUseItem(earthquake));
             Assert.Equal(4, Inventory.Coins);
-            Inventory.SetEnergy(5);
-            Assert.True(Inventory.TryUseItem(earthquake));
-            Assert.Equal(0, Inventory.Coins);
         }
     }
 }

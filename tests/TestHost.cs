@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityStandIn;
+using Vellenia.GameCore;
 using Vellenia.GameCore.DI;
 using Vellenia.GMTK23.Player;
 using Xunit;
@@ -109,6 +110,24 @@ namespace Vellenia.Arcade.Tests
             }
 
             return gameObject;
+        }
+
+        /// <summary>
+        /// Application.Quit frees every MonoSingleton where Unity's player would end; the tests go on with the same
+        /// game, so each live singleton takes its place back.
+        /// </summary>
+        public static void RestoreSingletons()
+        {
+            foreach (var behaviour in Host.Roots.SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>()))
+            {
+                for (var type = behaviour.GetType(); type != null; type = type.BaseType)
+                {
+                    if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(MonoSingleton<>))
+                    {
+                        type.GetProperty(nameof(MonoSingleton<MonoBehaviour>.Instance)).SetValue(null, behaviour);
+                    }
+                }
+            }
         }
 
         public static GameObject Find(string name) => Host.Roots.Where(r => r.activeInHierarchy)

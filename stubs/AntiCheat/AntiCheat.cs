@@ -1,6 +1,6 @@
 // Stand-in for Code Stage's Anti-Cheat Toolkit (Unity asset): ObscuredFloat keeps its float XOR-ed with a key;
 // ObscuredFilePrefs keeps values in a JSON file under Application.persistentDataPath with an integrity hash and
-// the id of the device that wrote it.
+// the id of the device that wrote it; with AutoSave on it writes the file whenever its data changes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,20 +37,16 @@ namespace CodeStage.AntiCheat.Storage
     public enum ObscuredFileLocation
     {
         PersistentData,
-        Custom,
     }
 
     public enum DeviceLockLevel
     {
         None,
-        Soft,
         Strict,
     }
 
     public enum DeviceLockTamperingSensitivity
     {
-        Disabled,
-        Low,
         Normal,
     }
 
@@ -60,11 +56,9 @@ namespace CodeStage.AntiCheat.Storage
             DeviceLockTamperingSensitivity sensitivity = DeviceLockTamperingSensitivity.Normal)
         {
             Level = level;
-            Sensitivity = sensitivity;
         }
 
         public DeviceLockLevel Level { get; }
-        public DeviceLockTamperingSensitivity Sensitivity { get; }
     }
 
     public class ObscuredFileSettings
@@ -128,15 +122,31 @@ namespace CodeStage.AntiCheat.Storage
         public static T Get<T>(string key, T defaultValue) =>
             _prefs.TryGetValue(key, out var json) ? JsonConvert.DeserializeObject<T>(json) : defaultValue;
 
-        public static void Set<T>(string key, T value) => _prefs[key] = JsonConvert.SerializeObject(value);
+        public static void Set<T>(string key, T value)
+        {
+            _prefs[key] = JsonConvert.SerializeObject(value);
+            AutoSave();
+        }
 
-        public static void DeleteKey(string key) => _prefs.Remove(key);
+        public static void DeleteKey(string key)
+        {
+            _prefs.Remove(key);
+            AutoSave();
+        }
 
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
             var file = new PrefsFile { DeviceId = DeviceIdHolder.DeviceId, Hash = Hash(_prefs), Data = _prefs };
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(file));
+        }
+
+        private static void AutoSave()
+        {
+            if (_settings.AutoSave)
+            {
+                Save();
+            }
         }
 
         private static string Hash(Dictionary<string, string> data) =>

@@ -65,7 +65,11 @@ namespace UnityEngine
         public static string persistentDataPath { get; internal set; } =
             System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Vellenia");
 
-        public static void Quit() => Engine.QuitRequested = true;
+        public static void Quit()
+        {
+            Engine.QuitRequested = true;
+            Engine.SendToAll("OnApplicationQuit");
+        }
     }
 
     public static class Screen

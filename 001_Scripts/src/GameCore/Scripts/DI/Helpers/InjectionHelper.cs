@@ -7,10 +7,16 @@ namespace Vellenia.GameCore.DI.Helpers
     public static class InjectionHelper
     {
         /// <summary>
-        /// Fills every field marked with <see cref="InjectAttribute"/>, private fields of base classes included
+        /// Fills every field marked with <see cref="InjectAttribute"/>, private fields of base classes included;
+        /// a null behaviour has nothing to inject
         /// </summary>
         public static void InjectToMonoBehaviour(MonoBehaviour monoBehaviour)
         {
+            if (monoBehaviour == null)
+            {
+                return;
+            }
+
             for (var type = monoBehaviour.GetType(); type != null; type = type.BaseType)
             {
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
