@@ -83,27 +83,27 @@ namespace Vellenia.UI.Example
             Host.Set(modals, "_activityProgressModal", Modal<ActivityProgress>(holder.transform));
             Host.RunFrame(0.02f);
 
-            Console.WriteLine($"U4 selected on enable: {Selected()}");
+            Console.WriteLine($"Tab navigation, selected on enable: {Selected()}");
             Field(form, "user name").text = "Ada Lovelace";
             Field(form, "age").text = "36";
             form.GetComponentsInChildren<Toggle>().Single().isOn = true;
             Click(form, "Pro");
             Click(form, "Submit");
             Press(KeyCode.Tab);
-            Console.WriteLine($"U4 Tab: {Selected()}");
+            Console.WriteLine($"Tab navigation, Tab: {Selected()}");
             Press(KeyCode.Tab, KeyCode.LeftShift);
             Press(KeyCode.Tab, KeyCode.LeftShift);
-            Console.WriteLine($"U4 Shift+Tab twice: {Selected()} (wrapped to the last)");
+            Console.WriteLine($"Tab navigation, Shift+Tab twice: {Selected()} (wrapped to the last)");
             Press(KeyCode.Tab);
             Field(form, "user name").text = "Grace Hopper";
-            Console.WriteLine($"U2 Enter in the selected field {Selected()}:");
+            Console.WriteLine($"Form, Enter in the selected field {Selected()}:");
             Press(KeyCode.Return);
             var radio = form.GetComponentsInChildren<RadioSelectInput>().Single();
             radio.EnableByFlags(1 | 4);
-            Console.WriteLine($"U3 EnableByFlags(5): value \"{radio.Value}\", " + string.Join(", ", radio.GetComponentsInChildren<Button>()
+            Console.WriteLine($"Radio EnableByFlags(5): value \"{radio.Value}\", " + string.Join(", ", radio.GetComponentsInChildren<Button>()
                 .Select(b => $"{b.name} {(b.interactable ? "enabled" : "disabled")}")));
 
-            Console.WriteLine("U6 grid, 3 columns, spacing 10:");
+            Console.WriteLine("Grid, 3 columns, spacing 10:");
             foreach (var cell in grid.GetComponentsInChildren<RectTransform>().Skip(1))
             {
                 Console.WriteLine($"  {cell.name}: anchors {cell.anchorMin}-{cell.anchorMax}, position {cell.anchoredPosition}, size {cell.rect.width:0}x{cell.rect.height:0}");
@@ -113,7 +113,7 @@ namespace Vellenia.UI.Example
             ShowModal(modals.Confirm(Configure(new ConfirmConfiguration { ConfirmLabel = Text("Yes"), CancelLabel = Text("No"), Confirm = Report("Confirm"), Cancel = Report("Cancel") },
                 "Delete?", "This cannot be undone.", 400f)), "_cancelButton");
             var progress = modals.ActivityProgress(Configure(new ActivityProgressConfiguration { ActivityObject = Node("Spinner", holder.transform).gameObject }, "Loading", null, 0f));
-            progress.Closed += (_, _) => Console.WriteLine("U5 first activity progress closed");
+            progress.Closed += (_, _) => Console.WriteLine("Modal first activity progress closed");
             ShowModal(modals.ActivityProgress(Configure(new ActivityProgressConfiguration { ActivityObject = Node("Spinner", holder.transform).gameObject }, "Still loading", null, 0f), progress), null);
         }
 
@@ -135,7 +135,7 @@ namespace Vellenia.UI.Example
             Add<IntegerControl>(root, "age");
             Add<ToggleControl>(root, "newsletter").gameObject.AddComponent<Toggle>();
             var radio = Add<RadioSelectInput>(root, "plan");
-            radio.ValueChanged.AddListener(value => Console.WriteLine($"U3 radio value changed: {value}"));
+            radio.ValueChanged.AddListener(value => Console.WriteLine($"Radio value changed: {value}"));
             foreach (var (name, value) in new[] { ("Free", "1"), ("Pro", "2"), ("Team", "4") })
             {
                 Add<RadioButton>(radio.transform, name).ItemValue = value;
@@ -169,7 +169,7 @@ namespace Vellenia.UI.Example
         private static UnityEngine.Events.UnityEvent Report(string name)
         {
             var unityEvent = new UnityEngine.Events.UnityEvent();
-            unityEvent.AddListener(() => Console.WriteLine($"U5 {name} raised"));
+            unityEvent.AddListener(() => Console.WriteLine($"Modal {name} raised"));
             return unityEvent;
         }
 
@@ -210,15 +210,15 @@ namespace Vellenia.UI.Example
         {
             var texts = modal.GetComponentsInChildren<TextMeshProUGUI>().Select(t => $"{t.name} \"{t.text}\"");
             var size = ((RectTransform)modal.transform).sizeDelta;
-            Console.WriteLine($"U5 {modal.GetType().Name} in {modal.transform.parent.name}: {string.Join(", ", texts)}; size {size}" +
+            Console.WriteLine($"Modal {modal.GetType().Name} in {modal.transform.parent.name}: {string.Join(", ", texts)}; size {size}" +
                               $"{(modal.GetComponentsInChildren<Transform>().Any(t => t.name.StartsWith("Spinner")) ? ", with its activity object" : "")}");
-            modal.Closed += (_, _) => Console.WriteLine($"U5 {modal.GetType().Name} closed");
+            modal.Closed += (_, _) => Console.WriteLine($"Modal {modal.GetType().Name} closed");
             if (button != null)
             {
                 var component = modal.GetComponentsInChildren<Button>().Single(b => b.name == button.TrimStart('_'));
                 component.OnPointerClick(Host.Pointer(Vector2.zero));
                 Host.RunFrame(0.02f);
-                Console.WriteLine($"U5 {modal.GetType().Name} destroyed: {modal == null}");
+                Console.WriteLine($"Modal {modal.GetType().Name} destroyed: {modal == null}");
             }
         }
     }

@@ -13,13 +13,12 @@ namespace UnityEngine.AddressableAssets
         public static AsyncOperationHandle<TObject> LoadAssetAsync<TObject>(object key) where TObject : Object =>
             new(Engine.Addressables.TryGetValue(key.ToString(), out var asset) ? Engine.AssetAs<TObject>(asset) : null);
 
-        public static AsyncOperationHandle<IList<TObject>> LoadAssetsAsync<TObject>(object key, Action<TObject> callback = null)
+        public static AsyncOperationHandle<IList<TObject>> LoadAssetsAsync<TObject>(object key)
             where TObject : Object
         {
             var assets = Engine.Labels.TryGetValue(key.ToString(), out var found)
                 ? found.Select(Engine.AssetAs<TObject>).Where(a => a != null).ToList()
                 : new List<TObject>();
-            assets.ForEach(a => callback?.Invoke(a));
             return new AsyncOperationHandle<IList<TObject>>(assets);
         }
     }

@@ -10,7 +10,6 @@ namespace UnityEngine.Localization
     [Serializable]
     public class LocalizedString
     {
-        public string TableReference;
         public string TableEntryReference;
 
         public LocalizedString()
@@ -19,7 +18,6 @@ namespace UnityEngine.Localization
 
         public LocalizedString(string tableReference, string tableEntryReference)
         {
-            TableReference = tableReference;
             TableEntryReference = tableEntryReference;
         }
 

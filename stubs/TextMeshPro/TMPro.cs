@@ -20,9 +20,7 @@ namespace TMPro
     {
         public enum ContentType
         {
-            Standard,
             IntegerNumber,
-            DecimalNumber,
         }
 
         public string text = string.Empty;

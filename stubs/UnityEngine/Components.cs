@@ -22,11 +22,11 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        internal int LastTrigger;
-
         public static int StringToHash(string name) => name.Aggregate(17, (hash, c) => unchecked(hash * 31 + c));
 
-        public void SetTrigger(int id) => LastTrigger = id;
+        public void SetTrigger(int id)
+        {
+        }
     }
 
     public class AudioClip : Object

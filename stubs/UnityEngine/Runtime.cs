@@ -13,10 +13,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Backspace, Tab, Return, Escape, Space, Delete,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow, DownArrow, RightArrow, LeftArrow, LeftShift, RightShift, LeftControl, RightControl,
+        None, Tab, Return, Escape, A, D, S, W, UpArrow, DownArrow, RightArrow, LeftArrow, LeftShift,
     }
 
     public static class Input
@@ -53,7 +50,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        WindowsEditor, WindowsPlayer, OSXEditor, OSXPlayer, LinuxEditor, LinuxPlayer, Android, IPhonePlayer, WebGLPlayer,
+        LinuxPlayer, Android, IPhonePlayer,
     }
 
     public static class Application

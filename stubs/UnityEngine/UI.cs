@@ -8,7 +8,7 @@ namespace UnityEngine.EventSystems
 {
     public class EventSystem
     {
-        public static EventSystem current { get; set; } = new();
+        public static EventSystem current { get; } = new();
 
         public GameObject currentSelectedGameObject { get; private set; }
 
@@ -70,18 +70,12 @@ namespace UnityEngine.UI
     public struct ColorBlock
     {
         public Color normalColor;
-        public Color highlightedColor;
-        public Color pressedColor;
         public Color selectedColor;
-        public Color disabledColor;
 
         public static ColorBlock defaultColorBlock => new()
         {
             normalColor = Color.white,
-            highlightedColor = new Color(0.96f, 0.96f, 0.96f),
-            pressedColor = new Color(0.78f, 0.78f, 0.78f),
             selectedColor = new Color(0.96f, 0.96f, 0.96f),
-            disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
         };
     }
 
@@ -117,7 +111,6 @@ namespace UnityEngine.UI
         public enum FitMode
         {
             Unconstrained,
-            MinSize,
             PreferredSize,
         }
 
