@@ -77,7 +77,7 @@ namespace Vellenia.Arcade.Tests
         }
 
         [Fact]
-        public void GameContext_QuitFreesTheInstance_ThenANewContextInjectsTheFieldsBesideAnEmptyOne()
+        public void GameContext_QuitFreesTheInstance_ThenANewContextInTheEditorInjectsTheEditorConfigBesideAnEmptyField()
         {
             _ = Player;
             var root = new GameObject("Probe Context");
@@ -85,18 +85,20 @@ namespace Vellenia.Arcade.Tests
             var config = ScriptableObject.CreateInstance<GameConfig>();
             var context = root.AddComponent<ProbeContext>();
             Host.Set(context, "_editorConfiguration", config);
-            Host.Set(context, "_testBuildConfiguration", config);
+            Host.Set(context, "_testBuildConfiguration", ScriptableObject.CreateInstance<GameConfig>());
             context.Probe = root.AddComponent<ConfigProbe>();
             try
             {
                 Application.Quit();
                 Assert.Null(GameContext.Instance);
+                Host.IsEditor = true;
                 root.SetActive(true);
                 Assert.Same(context, GameContext.Instance);
                 Assert.Same(config, context.Probe.Config);
             }
             finally
             {
+                Host.IsEditor = false;
                 Object.DestroyImmediate(root);
                 RestoreSingletons();
             }
@@ -281,7 +283,7 @@ namespace Vellenia.Arcade.Tests
             var dictionary = new Dictionary<string, int> { ["a"] = 1 };
             Assert.Equal(1, dictionary.Pop("a"));
             Assert.Empty(dictionary);
-            Assert.Throws<NullReferenceException>(() => dictionary.Pop("a"));
+            Assert.Throws<KeyNotFoundException>(() => dictionary.Pop("a"));
         }
     }
 }

@@ -271,10 +271,14 @@ namespace Vellenia.Arcade.Tests
         }
 
         [Fact]
-        public void Tooltip_ShowsTheItemsTooltipDataWhileThePointerIsOverItsButton()
+        public void Tooltip_ShowsTheItemsTooltipDataWhileThePointerIsOverItsButton_AlsoAfterTheHudIsDisabledAndEnabled()
         {
             StartFirstLevel();
-            var shown = Play("wait 0.1", "enter Pit", "show");
+            Play("wait 0.1");
+            var hud = Service<MvpManager>().Presenter;
+            hud.Disable();
+            hud.Enable();
+            var shown = Play("enter Pit", "show");
             var data = Inventory.TooltipItems.Single(t => t.Title == "Pit");
             Assert.Contains($"Description: \"{data.Description}\"", shown);
             Assert.Contains($"Price: \"{data.Price}\"", shown);
@@ -411,15 +415,15 @@ namespace Vellenia.Arcade.Tests
         }
 
         [Fact]
-        public void CostMap_WallsAreClosedAndOtherCellsOpen()
+        public void CostMap_IndexedByRowThenColumn_WallsAreClosedAndOtherCellsOpen()
         {
             LoadScene("Empty");
             var room = new GameObject("Test Room");
             room.SetActive(false);
             var manager = room.AddComponent<RoomManager>();
             manager.Grid = room.AddComponent<UnityEngine.Grid>();
-            Host.Set(manager, "_width", 6);
-            Host.Set(manager, "_height", 6);
+            Host.Set(manager, "_width", 7);
+            Host.Set(manager, "_height", 4);
             foreach (var (x, y) in new[] { (2, 0), (2, 1), (2, 2), (2, 3) })
             {
                 var wall = new GameObject("Wall");
@@ -433,6 +437,7 @@ namespace Vellenia.Arcade.Tests
             var costs = manager.CostMap;
             Assert.Equal(-1f, costs[3, 2]);
             Assert.Equal(1f, costs[2, 3]);
+            Assert.Equal((4, 7), (costs.GetLength(0), costs.GetLength(1)));
         }
 
         [Fact]

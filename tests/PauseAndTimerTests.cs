@@ -45,9 +45,10 @@ namespace Vellenia.Arcade.Tests
                 Assert.Equal((1, 0), (whenRunning, whenPaused));
                 States.PauseGame();
                 States.SetState(GameState.Paused);
+                States.InvokeWhen(GameState.Running, () => whenRunning++);
                 Assert.Equal(0, whenPaused);
                 Frames(1);
-                Assert.Equal(1, whenPaused);
+                Assert.Equal((1, 1), (whenRunning, whenPaused));
                 States.ResumeGame();
                 Frames(1);
                 Assert.Equal(2, whenRunning);
@@ -113,7 +114,7 @@ namespace Vellenia.Arcade.Tests
         }
 
         [Fact]
-        public void OverTimeAction_TicksReachesTheEndAt75PercentOnceThenCompletes_UpdateDurationRestarts()
+        public void OverTimeAction_TicksReachesTheEndAt75PercentOnceThenCompletes_UpdateDurationExtendsIt()
         {
             LoadScene("Empty");
             var action = OverTimeAction.Create(4f);
@@ -136,8 +137,8 @@ namespace Vellenia.Arcade.Tests
             Frames(3, 1f);
             longer.UpdateDuration(4f);
             Assert.Equal(new[] { (8f, false) }, updates);
-            Assert.Equal(8f, longer.RemainingTime);
-            Frames(6, 1f);
+            Assert.Equal(5f, longer.RemainingTime);
+            Frames(3, 1f);
             Assert.Equal(3, reaching);
         }
     }

@@ -151,7 +151,7 @@ namespace Vellenia.Arcade.Tests
         }
 
         [Fact]
-        public void TabNavigation_TabAndShiftTabWrapAround_SelectOnEnablePrefersTheSelectedItem()
+        public void TabNavigation_TabAndShiftTabWrapAround_SelectOnEnablePrefersTheSelectedItemElseTheFirst()
         {
             var form = Form();
             Assert.Equal("user name", Selected);
@@ -169,6 +169,14 @@ namespace Vellenia.Arcade.Tests
             Assert.Equal("Submit", Selected);
             Press(KeyCode.Tab);
             Assert.Equal("user name", Selected);
+            Press(KeyCode.Tab);
+            navigation.enabled = false;
+            navigation.SelectedItem = new GameObject("Removed").AddComponent<Button>();
+            UnityEngine.Object.DestroyImmediate(navigation.SelectedItem.gameObject);
+            navigation.enabled = true;
+            Assert.Equal("user name", Selected);
+            Press(KeyCode.Tab);
+            Assert.Equal("age", Selected);
         }
 
         private static GameObject ModalPrefab<T>(params string[] fields) where T : Component
@@ -243,6 +251,7 @@ namespace Vellenia.Arcade.Tests
             first.Closed += (_, _) => events.Add("progress replaced");
             var second = manager.ActivityProgress(Configured(new ActivityProgressConfiguration { ActivityObject = spinner }, "Still loading", null), first);
             Assert.Equal("Still loading", Text(second, "_title"));
+            Assert.Equal(new Vector2(300f, 150f), ((RectTransform)second.transform).sizeDelta);
             Assert.Contains(second.GetComponentsInChildren<Transform>(), t => t.name == "Spinner(Clone)");
             Assert.Equal(new[] { "confirmed", "alert closed", "cancel", "progress replaced" }, events);
         }

@@ -57,7 +57,7 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;
 
-        public static bool isEditor => false;
+        public static bool isEditor { get; internal set; }
 
         public static string persistentDataPath { get; internal set; } =
             System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Vellenia");

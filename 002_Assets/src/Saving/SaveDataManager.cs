@@ -58,6 +58,8 @@ namespace Vellenia.GMTK23.Saving
                 ValidateDataIntegrity = true,
                 DeviceLockSettings = new DeviceLockSettings(DeviceLockLevel.Strict, DeviceLockTamperingSensitivity.Normal)
             }, false);
+            ObscuredFilePrefs.NotGenuineDataDetected -= ObscuredFilePrefsOnNotGenuineDataDetected;
+            ObscuredFilePrefs.DataFromAnotherDeviceDetected -= ObscuredFilePrefsOnDataFromAnotherDeviceDetected;
             ObscuredFilePrefs.NotGenuineDataDetected += ObscuredFilePrefsOnNotGenuineDataDetected;
             ObscuredFilePrefs.DataFromAnotherDeviceDetected += ObscuredFilePrefsOnDataFromAnotherDeviceDetected;
             DeviceIdHolder.ForceLockToDeviceInit();

@@ -74,7 +74,6 @@ namespace Vellenia.Timers
         public void UpdateDuration(float addValue)
         {
             Duration += addValue;
-            ElapsedTime = 0;
 
             if (!IsReachingEnd)
             {

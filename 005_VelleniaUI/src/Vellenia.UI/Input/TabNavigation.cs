@@ -44,8 +44,9 @@ namespace Vellenia.UI.Forms
                 return;
             }
             
-            if (SelectedItem is null)
+            if (SelectedItem == null)
             {
+                _currentIndex = 0;
                 _selectables.First().Select();
                 
                 return;

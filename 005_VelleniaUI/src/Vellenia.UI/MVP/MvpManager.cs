@@ -62,7 +62,7 @@ namespace Vellenia.UI.MVP
                     continue;
                 }
                 
-                _presenters.Add(presenter.GetType(), presenterPrefab);
+                _presenters[presenter.GetType()] = presenterPrefab;
             }
             
             _logger.LogInformation("Loaded {Count} presenters", _presenters.Count);

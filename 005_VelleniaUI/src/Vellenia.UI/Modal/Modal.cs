@@ -14,6 +14,8 @@ namespace Vellenia.UI.Modal
     {
         protected override void Init(ActivityProgressConfiguration configuration)
         {
+            base.Init(configuration);
+            
             Instantiate(configuration.ActivityObject, transform);
         }
     }
@@ -194,7 +196,7 @@ namespace Vellenia.UI.Modal
             // If content size fitter component is defined and enabled the modal size is handle by it and should not be overwritten
             var fitter = GetComponent<ContentSizeFitter>();
 
-            if (fitter is not null && fitter.enabled && fitter.horizontalFit != ContentSizeFitter.FitMode.Unconstrained && fitter.verticalFit != ContentSizeFitter.FitMode.Unconstrained)
+            if (fitter != null && fitter.enabled && fitter.horizontalFit != ContentSizeFitter.FitMode.Unconstrained && fitter.verticalFit != ContentSizeFitter.FitMode.Unconstrained)
             {
                 return;
             }

@@ -60,6 +60,11 @@ namespace Vellenia.GameCore.DI
         {
             get
             {
+                if (Application.isEditor)
+                {
+                    return _editorConfiguration;
+                }
+
                 if (Debug.isDebugBuild)
                 {
                     return _testBuildConfiguration;
@@ -88,7 +93,7 @@ namespace Vellenia.GameCore.DI
             _logger.LogDebug("Using {GameConfig} configuration", GameConfig.name);
 
             _containerType = GetType();
-            _monoFields = _containerType.GetFields()
+            _monoFields = _containerType.GetFields(BindingFlags.Instance | BindingFlags.Public)
                 .Where(f => f.IsPublic)
                 .ToArray();
 
@@ -207,7 +212,7 @@ namespace Vellenia.GameCore.DI
         {
             services.AddSingleton(GameConfig);
 
-            if (_editorConfiguration.LoggerType == LoggerType.ConsoleLogger)
+            if (GameConfig.LoggerType == LoggerType.ConsoleLogger)
             {
                 services.AddSingleton<ILoggerFactory, ConsoleLoggerFactory>();
                 services.AddSingleton(typeof(ILogger<>), typeof(Logger<>));

@@ -10,7 +10,7 @@ namespace Vellenia.GameCore.Extensions
         {
             if (!dictionary.ContainsKey(key))
             {
-                throw new NullReferenceException($"Dictionary does not contain a key {key}");
+                throw new KeyNotFoundException($"Dictionary does not contain a key {key}");
             }
 
             var value = dictionary[key];

@@ -90,11 +90,6 @@ namespace Vellenia.GMTK23.Presenters
 
         #region LifeCycle
 
-        private void Start()
-        {
-            _mediator.Subscribe<ToggleTooltip>(ToggleTooltip);
-        }
-
         private void Update()
         {
             if (_isToolTipDisplayed)
@@ -108,6 +103,7 @@ namespace Vellenia.GMTK23.Presenters
         {
             _placingGraphic.Active = false;
             _audioManager = GameContext.GetService<AudioManager>();
+            _mediator.Subscribe<ToggleTooltip>(ToggleTooltip);
         }
 
         private void OnDisable()

@@ -74,8 +74,8 @@ namespace Vellenia.PauseSystem
         {
             if (CurrentState == state)
                 callback();
-
-            _postponedCallbacks[state].Enqueue(callback);
+            else
+                _postponedCallbacks[state].Enqueue(callback);
         }
 
         private IEnumerator InvokePostponedActionsNextFrame(GameState currentState)

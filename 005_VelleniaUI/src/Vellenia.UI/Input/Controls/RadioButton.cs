@@ -23,6 +23,7 @@ namespace Vellenia.UI.Forms.Controls.Radio
             if (_parent is null)
             {
                 enabled = false;
+                return;
             }
 
             _button = GetComponent<Button>();

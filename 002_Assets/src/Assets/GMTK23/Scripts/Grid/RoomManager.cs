@@ -46,11 +46,11 @@ namespace Vellenia.GMTK23.Grid
         {
             get
             {
-                float[,] grid = new float[_width, _height];
+                float[,] grid = new float[_height, _width];
 
-                for (int y = 0; y < _width; y++)
+                for (int y = 0; y < _height; y++)
                 {
-                    for (int x = 0; x < _height; x++)
+                    for (int x = 0; x < _width; x++)
                     {
                         RoomObject roomObject = _objects2d[x, y];
 

@@ -29,7 +29,7 @@ namespace Vellenia.GMTK23.Helpers
 
         public static int NextChance()
         {
-            return Random.Next(0, MaxChance + Factor);
+            return Random.Next(1, MaxChance + 1);
         }
 
         public static bool HasChance(int value)
