@@ -101,7 +101,7 @@ namespace Vellenia.GameCore.DI
             RuntimeHelper.Init(GameConfig);
 
             // service collection
-            var services = new UnityServiceCollection();
+            var services = new ServiceCollection();
 
             // initialize ad and game services
             InitializeAdServices(services);
