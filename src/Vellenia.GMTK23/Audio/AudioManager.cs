@@ -52,17 +52,17 @@ namespace Vellenia.GMTK23.Audio
 
         private void OnEnable()
         {
-            _mediator.Subscribe<LevelCleared>(Receiver);
+            _mediator.Subscribe<LevelCleared>(OnLevelCleared);
         }
 
-        private void Receiver(LevelCleared obj)
+        private void OnLevelCleared(LevelCleared obj)
         {
             PlayFX(FXSounds.LevelDoorUnlocked);
         }
 
         private void OnDisable()
         {
-            _mediator.Unsubscribe<LevelCleared>(Receiver);
+            _mediator.Unsubscribe<LevelCleared>(OnLevelCleared);
         }
 
         public void PlayMusic() 
@@ -71,15 +71,15 @@ namespace Vellenia.GMTK23.Audio
             _musicPlayer.Play();
         }
 
-        public void PlayFX(FXSounds s)
+        public void PlayFX(FXSounds sound)
         {
-            FXAsset = _fxSounds.Where(x => x.Sound == s).Select(x => x.Clip).FirstOrDefault();
+            FXAsset = _fxSounds.Where(x => x.Sound == sound).Select(x => x.Clip).FirstOrDefault();
             _fxPlayer.PlayOneShot(FXAsset);
         }
 
-        public void PlayRepeatingFX(FXSounds s, string sourceIdentifier)
+        public void PlayRepeatingFX(FXSounds sound, string sourceIdentifier)
         {
-            FXAsset = _fxSounds.Where(x => x.Sound == s).Select(x => x.Clip).FirstOrDefault();
+            FXAsset = _fxSounds.Where(x => x.Sound == sound).Select(x => x.Clip).FirstOrDefault();
             
             if(_audioSources[sourceIdentifier].clip == FXAsset && _audioSources[sourceIdentifier].isPlaying)
             {
@@ -92,9 +92,9 @@ namespace Vellenia.GMTK23.Audio
             _audioSources[sourceIdentifier].Play();
         }
 
-        public void StopRepeatingFX(FXSounds s, string sourceIdentifier)
+        public void StopRepeatingFX(FXSounds sound, string sourceIdentifier)
         {
-            FXAsset = _fxSounds.Where(x => x.Sound == s).Select(x => x.Clip).FirstOrDefault();
+            FXAsset = _fxSounds.Where(x => x.Sound == sound).Select(x => x.Clip).FirstOrDefault();
             _audioSources[sourceIdentifier].clip = FXAsset;
             _audioSources[sourceIdentifier].loop = false;
             _audioSources[sourceIdentifier].Stop();

@@ -37,7 +37,7 @@ namespace Vellenia.GMTK23.Grid
 
         public RoomObject Spawner => Objects.Find(x => x.Type == RoomObjectType.Spawner);
 
-        public RoomObject Doors => Objects.Find(x => x.Type == RoomObjectType.ExitDoor || x.Type == RoomObjectType.RoomDoor);
+        public RoomObject Door => Objects.Find(x => x.Type == RoomObjectType.ExitDoor || x.Type == RoomObjectType.RoomDoor);
 
         public CameraPoint CameraPoint => _cameraPoint;
         public bool RoomEnabled { get; set; }
@@ -116,8 +116,8 @@ namespace Vellenia.GMTK23.Grid
 
         public void SpawnObject(GameObject prefab, Vector3 position)
         {
-            var _gameObject = Instantiate(prefab, position, Quaternion.identity, transform);
-            var roomObject = _gameObject.GetComponent<RoomObject>();
+            var spawnedObject = Instantiate(prefab, position, Quaternion.identity, transform);
+            var roomObject = spawnedObject.GetComponent<RoomObject>();
 
             roomObject.GridPosition = Layout.ConvertToGrid(roomObject.transform.localPosition);
 

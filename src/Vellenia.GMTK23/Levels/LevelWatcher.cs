@@ -37,7 +37,7 @@ namespace Vellenia.GMTK23.Levels
         public NpcManager NpcManager { get; set; }
 
         public RoomManager RoomManager => _currentRoom;
-        public int StaringEnergy => _startingEnergy;
+        public int StartingEnergy => _startingEnergy;
         public bool TimeRunning { get; set; }
 
         public int Difficulty => _difficulty;
@@ -97,7 +97,7 @@ namespace Vellenia.GMTK23.Levels
                 _nextRoom = room;
                 _nextRoom.InitRoom();
 
-                var door = _currentRoom.Doors;
+                var door = _currentRoom.Door;
                 if (door.Type == RoomObjectType.RoomDoor)
                 {
                     door.GetComponent<RoomDoor>().NpcEntered += OnNpcEntered;
@@ -122,7 +122,7 @@ namespace Vellenia.GMTK23.Levels
                 return;
             }
 
-            _currentRoom.Doors.GetComponent<RoomDoor>().NpcEntered -= OnNpcEntered;
+            _currentRoom.Door.GetComponent<RoomDoor>().NpcEntered -= OnNpcEntered;
             NextRoom();
 
             _currentRoom.CameraPoint.MoveCamera(Camera);

@@ -114,7 +114,7 @@ namespace Vellenia.GMTK23.NPCs
                     continue;
                 }
                 
-                var roomDoor = npcCharacter.Target = _roomManager.Doors;
+                var roomDoor = npcCharacter.Target = _roomManager.Door;
                 npcCharacter.Path = AStar.AStarPathfinding.GeneratePathSync(
                     characterGridPosition.x, characterGridPosition.y, 
                     roomDoor.GridPosition.x, roomDoor.GridPosition.y, 

@@ -135,10 +135,10 @@ namespace Vellenia.GMTK23.Presenters
                 return;
             }
 
-            foreach (var i in InventoryManager.Items)
+            foreach (var item in InventoryManager.Items)
             {
                 var button = Instantiate(_itemButtonPrefab, _itemButtonsParent).GetComponent<ItemButton>();
-                button.Item = i;
+                button.Item = item;
                 button.Click += ButtonOnClick;
                 _buttons.Add(button);
             }

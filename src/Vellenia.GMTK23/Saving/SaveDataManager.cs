@@ -135,8 +135,8 @@ namespace Vellenia.GMTK23.Saving
                     }
                 }
 
-                if (service is IAfterPersistentLoad @interface)
-                    @interface.AfterPersistentLoad();
+                if (service is IAfterPersistentLoad after)
+                    after.AfterPersistentLoad();
             }
         }
 

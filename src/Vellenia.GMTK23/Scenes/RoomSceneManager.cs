@@ -46,7 +46,7 @@ namespace Vellenia.GMTK23.Scenes
             _levelWatcher.Camera = _camera;
             _levelWatcher.RoomChanged += LevelWatcherOnRoomChanged;
 
-            _inventoryManager.SetEnergy(_levelWatcher.StaringEnergy);
+            _inventoryManager.SetEnergy(_levelWatcher.StartingEnergy);
             
             _mvpManager.Display<HudPresenter>();
             
@@ -59,7 +59,7 @@ namespace Vellenia.GMTK23.Scenes
             else
             {
                 _audioManager.PlayFX(AudioManager.FXSounds.LevelBegins);
-                StartCoroutine(FirstBegining());
+                StartCoroutine(FirstBeginning());
                 _levelManager.GameStarted = true;
             }
         }
@@ -111,7 +111,7 @@ namespace Vellenia.GMTK23.Scenes
             _npcManager.ActivateNpcs();
         }
 
-        private IEnumerator FirstBegining()
+        private IEnumerator FirstBeginning()
         {
             _npcManager.SpawnPlayers();
             
