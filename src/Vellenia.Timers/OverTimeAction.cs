@@ -10,7 +10,7 @@ namespace Vellenia.Timers
     /// </summary>
     public class OverTimeAction : Timer
     {
-        private const int ReachingEndTreshold = 75;
+        private const int ReachingEndThreshold = 75;
         
         /// <summary>
         /// Occurs after elapsed time is updated
@@ -23,7 +23,7 @@ namespace Vellenia.Timers
         public event EventHandler Completed;
 
         /// <summary>
-        /// Occurs when the timer has passes or exceeds <see cref="ReachingEndTreshold"/> percentage
+        /// Occurs when the timer has passes or exceeds <see cref="ReachingEndThreshold"/> percentage
         /// </summary>
         public event EventHandler ReachingEnd;
 
@@ -35,12 +35,12 @@ namespace Vellenia.Timers
         /// <summary>
         /// The remaining duration
         /// </summary>
-        public float RemainingTime => (float)Duration - (float)ElapsedTime;
+        public float RemainingTime => Duration - ElapsedTime;
         
         /// <summary>
         /// Whether <see cref="ReachingEnd"/> event threshold has been exceeded.
         /// </summary>
-        public bool IsReachingEnd => (float)ElapsedTime / (float)Duration * 100 >= 75;
+        public bool IsReachingEnd => ElapsedTime / Duration * 100 >= ReachingEndThreshold;
 
         private bool _reachingEndInvoked;
         
