@@ -48,7 +48,6 @@ namespace Vellenia.GMTK23.NPCs
             if (Characters.Count > 0) return;
             
             RoomObject spawner = _roomManager.Spawner;
-            Vector2Int spawnerGridPosition = new Vector2Int(0, 0);
             
             for (int i = 0; i < _npcPrefabs.Length; i++)
             {
@@ -62,7 +61,6 @@ namespace Vellenia.GMTK23.NPCs
 
                 npcCharacter.Escaped += CharacterOnEscaped;
                 Characters.Add(npcCharacter);
-                spawnerGridPosition.x++;
             }
 
             _playersSpawned = true;
@@ -94,19 +92,15 @@ namespace Vellenia.GMTK23.NPCs
             
                 if (_roomManager.PuzzlesToDo.Count > 0)
                 {
-                    var (puzzle, path) = _roomManager.PuzzlesToDo
-                        .Select(puzzle => new { puzzle, puzzleInstance = puzzle.GetComponent<IPuzzle>() })
-                        .Select(a => new
-                            { a, path = AStar.AStarPathfinding.GeneratePathSync(
-                                    characterGridPosition.x, characterGridPosition.y,
-                                    a.puzzle.GridPosition.x, a.puzzle.GridPosition.y, 
-                                    _roomManager.CostMap) 
-                        })
-                        .Select(a => new
-                            { a, distance = a.path.Length })
-                        .OrderByDescending(a => a.a.a.puzzleInstance.Tier)
-                        .ThenBy(a => a.distance).Select(a => (a.a.a.puzzle, a.a.path)).FirstOrDefault()
-                        ;
+                    var (puzzle, path) = (from candidate in _roomManager.PuzzlesToDo
+                        let puzzleInstance = candidate.GetComponent<IPuzzle>()
+                        let candidatePath = AStar.AStarPathfinding.GeneratePathSync(
+                            characterGridPosition.x, characterGridPosition.y,
+                            candidate.GridPosition.x, candidate.GridPosition.y, 
+                            _roomManager.CostMap)
+                        let distance = candidatePath.Length
+                        orderby puzzleInstance.Tier descending, distance
+                        select (candidate, candidatePath)).FirstOrDefault();
 
                     _roomManager.PuzzlesToDo.Remove(puzzle);
                     npcCharacter.Target = puzzle;

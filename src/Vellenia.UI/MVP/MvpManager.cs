@@ -75,8 +75,7 @@ namespace Vellenia.UI.MVP
         /// <returns>Created presenter</returns>
         public TPresenter Display<TPresenter>() where TPresenter : class, IPresenter
         {
-            var presenterType = typeof(TPresenter);
-            return Display(presenterType) as TPresenter;
+            return Display(typeof(TPresenter)) as TPresenter;
         }
         
         /// <summary>
