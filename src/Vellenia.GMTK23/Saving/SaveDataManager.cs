@@ -37,9 +37,9 @@ namespace Vellenia.GMTK23.Saving
         
         public void Button_SaveData()
         {
-            foreach (var jsonStrings in _savedData)
+            foreach (var classData in _savedData)
             {
-                ObscuredFilePrefs.Set(jsonStrings.Name, jsonStrings.Data.ToJson());
+                ObscuredFilePrefs.Set(classData.Name, classData.Data.ToJson());
             }
 
             ObscuredFilePrefs.Save();
