@@ -93,9 +93,7 @@ namespace Vellenia.GameCore.DI
             _logger.LogDebug("Using {GameConfig} configuration", GameConfig.name);
 
             _containerType = GetType();
-            _monoFields = _containerType.GetFields(BindingFlags.Instance | BindingFlags.Public)
-                .Where(f => f.IsPublic)
-                .ToArray();
+            _monoFields = _containerType.GetFields(BindingFlags.Instance | BindingFlags.Public);
 
             // initialize runtime helper
             RuntimeHelper.Init(GameConfig);
